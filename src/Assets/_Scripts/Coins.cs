@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class Coins : MonoBehaviour
+{
+    public bool silverCoin;
+    public bool goldCoin;
+}

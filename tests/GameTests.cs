@@ -139,6 +139,16 @@ public class GameTests
         var second = Play("wait 0.3", "show");
         Assert.Contains("#     M #", second);
         Assert.Contains("score: 650\nhigh_score: 650\nenemy_score: 400", second);
+        Assert.Contains("music: death playing", Play("wait 1.5", "show"));
+    }
+
+    [Fact]
+    public void EnemiesChaseThePlayerAndFleeWhileFrightened()
+    {
+        Program.Open(new[] { "#######", "#. M  #", "### ###", "# oC  #", "#######" });
+        Assert.Contains("#.    #\n###M###", Play("load Level 1", "wait 3.6", "left", "wait 0.2", "show"));
+        Assert.Contains("### ###\n#C   M#", Play("wait 0.7", "show"));
+        Assert.Contains("###M###\n#C    #", Play("wait 0.7", "show"));
     }
 
     [Fact]

@@ -158,7 +158,7 @@ namespace UnityEngine
 
             coroutines.RemoveAll(c => c.owner.destroyed);
             foreach (var coroutine in coroutines.ToList())
-                if (coroutines.Contains(coroutine) && !coroutine.owner.destroyed && coroutine.at <= Time.time + 0.0001f)
+                if (coroutines.Contains(coroutine) && coroutine.at <= Time.time + 0.0001f)
                     Resume(coroutine);
         }
 
@@ -182,7 +182,6 @@ namespace UnityEngine
     {
         public float x, y;
         public Vector2(float x, float y) { this.x = x; this.y = y; }
-        public static Vector2 zero => new Vector2(0, 0);
         public static Vector2 up => new Vector2(0, 1);
         public static Vector2 down => new Vector2(0, -1);
         public static Vector2 left => new Vector2(-1, 0);
@@ -195,8 +194,7 @@ namespace UnityEngine
         public static bool operator !=(Vector2 a, Vector2 b) => !(a == b);
         public override bool Equals(object other) => other is Vector2 v && this == v;
         public override int GetHashCode() => (x, y).GetHashCode();
-        public float magnitude => (float)Math.Sqrt(x * x + y * y);
-        public static float Distance(Vector2 a, Vector2 b) => (a - b).magnitude;
+        public static float Distance(Vector2 a, Vector2 b) => (float)Math.Sqrt((a.x - b.x) * (a.x - b.x) + (a.y - b.y) * (a.y - b.y));
 
         public static Vector2 MoveTowards(Vector2 current, Vector2 target, float maxDistanceDelta)
         {

@@ -8,13 +8,13 @@ public class Coins : MonoBehaviour
     // The tile of an open cell of the board, or null for no cell.
     public static Coins At(Vector2 cell)
     {
-        GameObject[,] gameSize = GameplayController.instance.gameSize;
+        GameObject[,] board = GameplayController.instance.board;
         int x = (int)cell.x;
         int y = (int)cell.y;
 
-        if (x < 0 || y < 0 || x >= gameSize.GetLength(0) || y >= gameSize.GetLength(1) || gameSize[x, y] == null)
+        if (x < 0 || y < 0 || x >= board.GetLength(0) || y >= board.GetLength(1) || board[x, y] == null)
             return null;
 
-        return gameSize[x, y].GetComponent<Coins>();
+        return board[x, y].GetComponent<Coins>();
     }
 }

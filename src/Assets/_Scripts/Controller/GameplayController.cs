@@ -17,7 +17,7 @@ public class GameplayController : MonoBehaviour
     const int width = 28;
     const int height = 36;
 
-    public GameObject[,] gameSize = new GameObject[width, height];
+    public GameObject[,] board = new GameObject[width, height];
 
     public int maxLive;
     public int coins;
@@ -111,7 +111,7 @@ public class GameplayController : MonoBehaviour
 
     public void InitializeGameplayVariables()
     {
-        InitializeGameSize();
+        InitializeBoard();
 
         if (GameController.instance != null)
         {
@@ -241,7 +241,7 @@ public class GameplayController : MonoBehaviour
         LevelComplatePanel.SetActive(true);
     }
 
-    void InitializeGameSize()
+    void InitializeBoard()
     {
         Object[] pellets = FindObjectsOfType(typeof(GameObject));
 
@@ -261,7 +261,7 @@ public class GameplayController : MonoBehaviour
                     }
                 }
 
-                gameSize[(int)position.x, (int)position.y] = pellet;
+                board[(int)position.x, (int)position.y] = pellet;
             }
         }
     }

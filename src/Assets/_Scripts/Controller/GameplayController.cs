@@ -341,7 +341,7 @@ public class GameplayController : MonoBehaviour
 
         yield return new WaitForSeconds(.25f);
 
-        blinkingText.GetComponent<Text>().enabled = !blinkingText.GetComponent<Text>().enabled;
+        blinkingText.enabled = !blinkingText.enabled;
 
         StartCoroutine(StartBlinking(blinkingText));
     }
@@ -724,9 +724,9 @@ public class GameplayController : MonoBehaviour
         scoreAtFinish = GameObject.Find("score_Text").GetComponent<Text>();
         panelHeaderText = GameObject.Find("LevelComplate_text").GetComponent<Text>();
 
-        playAgainButton.GetComponent<Button>().onClick.AddListener(() => { PlayAgain_Button(); });
-        nextLevelButton.GetComponent<Button>().onClick.AddListener(() => { NextLevel_Button(); });
-        shareButton.GetComponent<Button>().onClick.AddListener(() => { Share_Button(); });
+        playAgainButton.onClick.AddListener(() => { PlayAgain_Button(); });
+        nextLevelButton.onClick.AddListener(() => { NextLevel_Button(); });
+        shareButton.onClick.AddListener(() => { Share_Button(); });
     }
 
     void SetScoreFinishLevelPanel()

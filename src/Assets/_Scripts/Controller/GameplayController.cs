@@ -744,14 +744,13 @@ public class GameplayController : MonoBehaviour
 
     public void NextLevel_Button()
     {
-        int nextLevelIndex = SceneManager.GetActiveScene().buildIndex;
+        int currentLevelIndex = SceneManager.GetActiveScene().buildIndex;
         AdsManager.Instanse.ShowInterstitialAds();
 
-        if (nextLevelIndex < SceneManager.sceneCountInBuildSettings)
+        if (currentLevelIndex < SceneManager.sceneCountInBuildSettings)
         {
-            int scene = nextLevelIndex + 1;
             GameController.instance.isGameStartedInMainMenu = true;
-            SceneManager.LoadScene(scene);
+            SceneManager.LoadScene(currentLevelIndex + 1);
         }
         else
         {
@@ -761,19 +760,19 @@ public class GameplayController : MonoBehaviour
 
     public void Share_Button()
     {
-        string gameUrl = "Hey! I am enjoying amazing Pack Man level game. Get it now " + DataManager.GameUrl;
-        ShareIntentAndroid(gameUrl);
+        string shareText = "Hey! I am enjoying amazing Pack Man level game. Get it now " + DataManager.GameUrl;
+        ShareIntentAndroid(shareText);
     }
 
     //====== For android use only have to build apk to debug
-    private void ShareIntentAndroid(string gameUrl)
+    private void ShareIntentAndroid(string shareText)
     {
         AndroidJavaClass intentClass = new AndroidJavaClass("android.content.Intent");
         AndroidJavaObject intentObject = new AndroidJavaObject("android.content.Intent");
         intentObject.Call<AndroidJavaObject>("setAction", intentClass.GetStatic<string>("ACTION_SEND"));
         intentObject.Call<AndroidJavaObject>("setType", "text/plain");
         intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_SUBJECT"), "Share App");
-        intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_TEXT"), gameUrl);
+        intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_TEXT"), shareText);
 
         AndroidJavaClass unity = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
         AndroidJavaObject currentActivity = unity.GetStatic<AndroidJavaObject>("currentActivity");

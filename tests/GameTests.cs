@@ -24,7 +24,7 @@ public class GameTests
     }
 
     [Fact]
-    public void M1_OpeningTheMenuFollowsTheSavedMusicSetting()
+    public void OpeningTheMenuFollowsTheSavedMusicSetting()
     {
         Assert.Contains("music(music_off) rate\nmusic: main_menu playing, unmuted", Play("show"));
 
@@ -34,7 +34,7 @@ public class GameTests
     }
 
     [Fact]
-    public void M2_EscapeTogglesTheExitPanelAndYesQuits()
+    public void EscapeTogglesTheExitPanelAndYesQuits()
     {
         Assert.Contains("panel: exit_panel", Play("escape", "show"));
         Assert.DoesNotContain("panel:", Play("escape", "show"));
@@ -46,13 +46,13 @@ public class GameTests
     }
 
     [Fact]
-    public void M3_RateOpensTheStorePage()
+    public void RateOpensTheStorePage()
     {
         Assert.Contains("open URL: https://play.google.com/store/apps/details?id=" + Application.identifier, Play("click rate"));
     }
 
     [Fact]
-    public void M4_MusicButtonIsSavedForTheNextSceneAndStart()
+    public void MusicButtonIsSavedForTheNextSceneAndStart()
     {
         Assert.Contains("music(music_on) rate\nmusic: main_menu playing, muted", Play("click music", "show"));
         Assert.Equal(1, PlayerPrefs.GetInt("MusicStatus", 0));
@@ -63,7 +63,7 @@ public class GameTests
     }
 
     [Fact]
-    public void G1_OpeningALevelShowsReadyThenStartsPlay()
+    public void OpeningALevelShowsReadyThenStartsPlay()
     {
         var ready = Play("load Level 1", "show");
         Assert.Contains("ready: READY!\n1UP: 1UP\nscore: 0\nhigh_score: 0\n", ready);
@@ -79,7 +79,7 @@ public class GameTests
     }
 
     [Fact]
-    public void G8_PauseFreezesPlayAndResumeUndoesIt()
+    public void PauseFreezesPlayAndResumeUndoesIt()
     {
         Play("load Level 1", "wait 4");
         var player = GameObject.FindGameObjectWithTag("Player").GetComponent<PlayerController>();
@@ -90,14 +90,14 @@ public class GameTests
     }
 
     [Fact]
-    public void G9_QuitGoesBackToTheMainMenu()
+    public void QuitGoesBackToTheMainMenu()
     {
         Assert.Contains("-- Main Menu --\nbuttons: music(music_off) rate\nmusic: main_menu playing",
             Play("load Level 1", "wait 4", "click pause", "click quit", "show"));
     }
 
     [Fact]
-    public void G10_MusicButtonOnTheLevelScreen()
+    public void MusicButtonOnTheLevelScreen()
     {
         Assert.Contains("music(music_off)\nlives: 2\nmusic: gameplay playing, muted", Play("load Level 1", "wait 4", "click music", "show"));
         Assert.Equal(1, PlayerPrefs.GetInt("MusicStatus", 0));
@@ -114,7 +114,7 @@ public class GameTests
     }
 
     [Fact]
-    public void G2_ArrowKeysSteerAndCoinsRaiseTheScoreAndHighScore()
+    public void ArrowKeysSteerAndCoinsRaiseTheScoreAndHighScore()
     {
         PlayerPrefs.SetInt("HighScore", 40);
         Program.Open(new[] { "######", "#C...#", "####.#", "#.#..#", "######" });
@@ -127,7 +127,7 @@ public class GameTests
     }
 
     [Fact]
-    public void G3_FrightenedEnemiesGive200Then400()
+    public void FrightenedEnemiesGive200Then400()
     {
         Program.Open(new[] { "#########", "#C o  MM#", "#########", "#.#######", "#########" });
         var first = Play("load Level 1", "wait 3.6", "right", "wait 0.6", "show");
@@ -152,7 +152,7 @@ public class GameTests
     }
 
     [Fact]
-    public void G4_ACaughtPlayerLosesALifeUntilGameOver()
+    public void ACaughtPlayerLosesALifeUntilGameOver()
     {
         Program.Open(new[] { "######", "#C  M#", "######", "#.####", "######" });
         var died = Play("load Level 1", "wait 3.6", "wait 1.5", "show");
@@ -170,7 +170,7 @@ public class GameTests
     }
 
     [Fact]
-    public void G5_TheLastCoinCompletesTheLevel()
+    public void TheLastCoinCompletesTheLevel()
     {
         Program.Open(Corridor, Corridor);
         var complete = CompleteLevel("Level 1");
@@ -183,7 +183,7 @@ public class GameTests
     }
 
     [Fact]
-    public void G6_NextLevelAndPlayAgainLoadFresh()
+    public void NextLevelAndPlayAgainLoadFresh()
     {
         Program.Open(Corridor, Corridor);
         CompleteLevel("Level 1");
@@ -198,7 +198,7 @@ public class GameTests
     }
 
     [Fact]
-    public void G7_ShareSendsAnAndroidIntentWithTheGameAddress()
+    public void ShareSendsAnAndroidIntentWithTheGameAddress()
     {
         Program.Open(Corridor, Corridor);
         CompleteLevel("Level 1");

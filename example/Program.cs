@@ -115,7 +115,7 @@ public static class Program
             if (actor.GetComponent<SpriteRenderer>().enabled
                 && Math.Round(actor.transform.position.x) == x && Math.Round(actor.transform.position.y) == y)
                 return actor.CompareTag("Player") ? 'C' : 'M';
-        var coin = GameplayController.instance.board[x, y]?.GetComponent<Coins>();
+        var coin = Coins.At(new Vector2(x, y));
         if (coin == null)
             return '#';
         if (!coin.gameObject.activeInHierarchy)
